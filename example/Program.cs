@@ -1,6 +1,9 @@
 // The console host: it builds what the game's scenes would hold, with blank placeholders for art
-// and layout, and runs the stand-in engine's frames of 1/30 s.
+// and layout, runs the stand-in engine's frames of 1/30 s, and then takes commands from standard
+// input, one a line, each followed by a status line.
 using System;
+using System.Globalization;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -11,9 +14,43 @@ public static class Program
 
     public static void Main()
     {
+        GameObject engine = BuildEngine();
         LogoSceneBehaviour logo = BuildLogoScene();
         float seconds = RunUntilScene("SplashScene");
         Console.WriteLine($"SplashScene after {seconds:0.00} s; logo {logo.logoImage.color}, text {logo.textImage.color}");
+
+        var remoteConfig = WaitForFetch(engine.GetComponent<StationEngineRemoteConfigRetriever>());
+        Console.WriteLine($"Remote config {remoteConfig.status}: offerDuration {ConfigPrefsController.offerDuration}, offerWaveFlag {ConfigPrefsController.offerWaveFlag}, " +
+            $"offerMinWave {ConfigPrefsController.offerMinWave}, heroTutorialWaveUnlock {ConfigPrefsController.heroTutorialWaveUnlock}");
+
+        string line;
+        while ((line = Console.ReadLine()) != null && Run(line))
+        {
+            Console.WriteLine(Status());
+        }
+        Application.Quit();
+    }
+
+    /// <summary>The engine object, which StationEngine keeps across scenes.</summary>
+    public static GameObject BuildEngine()
+    {
+        var engine = new GameObject("StationEngine");
+        engine.AddComponent<StationEngine>();
+        engine.AddComponent<StationEngineCrashlytics>();
+        engine.AddComponent<StationEngineRemoteConfigRetriever>();
+        engine.AddComponent<StationEngineGPGConfiguration>();
+        engine.AddComponent<StationEngineGameCenterConfiguration>();
+        engine.AddComponent<StationEngineIAPConfiguration>();
+        engine.AddComponent<StationEngineRateServerConfiguration>();
+        engine.AddComponent<StationEngineShareConfiguration>();
+        return engine;
+    }
+
+    /// <summary>The fetch goes on beside the frames: waits until it has ended.</summary>
+    public static StationEngineRemoteConfigRetriever WaitForFetch(StationEngineRemoteConfigRetriever remoteConfig)
+    {
+        SpinWait.SpinUntil(() => remoteConfig.status != ComponentStatus.INITIALIZING, 5000);
+        return remoteConfig;
     }
 
     public static LogoSceneBehaviour BuildLogoScene()
@@ -36,5 +73,34 @@ public static class Program
             seconds += FrameTime;
         }
         return seconds;
+    }
+
+    public static void Wait(float seconds)
+    {
+        for (int frame = 0; frame < Math.Round(seconds / FrameTime); frame++)
+        {
+            StandInPlayer.Frame(FrameTime);
+        }
+    }
+
+    /// <summary>Carries out one command; false for quit.</summary>
+    public static bool Run(string line)
+    {
+        string[] words = line.Trim().Split(' ', 2);
+        string argument = words.Length > 1 ? words[1] : "";
+        switch (words[0])
+        {
+            case "wait": Wait(float.Parse(argument, CultureInfo.InvariantCulture)); break;
+            case "warn": Debug.LogWarning(argument); break;
+            case "error": Debug.LogError(argument); break;
+            case "quit": return false;
+            default: Console.WriteLine("Commands: wait SECONDS, warn TEXT, error TEXT, quit"); break;
+        }
+        return true;
+    }
+
+    public static string Status()
+    {
+        return $"[scene {SceneManager.GetActiveScene().name}]";
     }
 }

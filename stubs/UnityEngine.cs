@@ -218,6 +218,8 @@ namespace UnityEngine
 
         internal static void LogMessage(string message, string stackTrace, LogType type) => logMessageReceived?.Invoke(message, stackTrace, type);
 
+        internal static void Reset() => logMessageReceived = null;
+
         /// <summary>As on quitting: OnApplicationQuit for every script, then PlayerPrefs are saved.</summary>
         public static void Quit()
         {
@@ -325,9 +327,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys every object, kept ones too, as a new run would start.</summary>
+        /// <summary>Destroys every object, kept ones too, and drops the log listeners, as a new run would start.</summary>
         public static void Reset()
         {
+            Application.Reset();
             foreach (GameObject go in objects.ToList()) Object.Destroy(go);
             Frame(0f);
         }
