@@ -22,6 +22,8 @@ public static class Program
         var remoteConfig = WaitForFetch(engine.GetComponent<StationEngineRemoteConfigRetriever>());
         Console.WriteLine($"Remote config {remoteConfig.status}: offerDuration {ConfigPrefsController.offerDuration}, offerWaveFlag {ConfigPrefsController.offerWaveFlag}, " +
             $"offerMinWave {ConfigPrefsController.offerMinWave}, heroTutorialWaveUnlock {ConfigPrefsController.heroTutorialWaveUnlock}");
+        LoadMainScene();
+        Console.WriteLine(Status());
 
         string line;
         while ((line = Console.ReadLine()) != null && Run(line))
@@ -43,6 +45,8 @@ public static class Program
         engine.AddComponent<StationEngineIAPConfiguration>();
         engine.AddComponent<StationEngineRateServerConfiguration>();
         engine.AddComponent<StationEngineShareConfiguration>();
+        engine.AddComponent<StationTimeManager>();
+        engine.AddComponent<StationEngineLocalNotifications>();
         return engine;
     }
 
@@ -51,6 +55,44 @@ public static class Program
     {
         SpinWait.SpinUntil(() => remoteConfig.status != ComponentStatus.INITIALIZING, 5000);
         return remoteConfig;
+    }
+
+    /// <summary>
+    /// Loads the main scene and builds it: the tavern with its timer and challenge conditions, and
+    /// the HUD with the tavern icon. Returns the tavern that is kept across scenes.
+    /// </summary>
+    public static TavernController LoadMainScene()
+    {
+        AsyncOperation load = SceneManager.LoadSceneAsync("MainScene");
+        while (!load.isDone)
+        {
+            StandInPlayer.Frame(FrameTime);
+        }
+
+        var tavernObject = new GameObject("Tavern");
+        tavernObject.SetActive(false);
+        var timer = tavernObject.AddComponent<StationTimer>();
+        timer.configuration = new StationTimerConfiguration { time = 60 };
+        var tavern = tavernObject.AddComponent<TavernController>();
+        tavern.tavernTimer = timer;
+        tavern.challenges = new[] { Condition(tavernObject, 3, 0), Condition(tavernObject, 5, 5), Condition(tavernObject, 8, 10) };
+        tavernObject.SetActive(true);
+
+        var hud = new GameObject("HUD");
+        var icon = new GameObject("TavernIcon").AddComponent<TavernUIIcon>();
+        icon.transform.parent = hud.transform;
+        icon.notificationMark = new GameObject("NotificationMark");
+        StandInPlayer.Frame(FrameTime);
+        return StationInjector.the.InjectInstance<TavernController>();
+    }
+
+    static AbstractChallengeCondition Condition(GameObject tavernObject, int waves, int minimumWave)
+    {
+        var condition = tavernObject.AddComponent<RegularBattleWavesCondition>();
+        condition.valueNeeded = waves;
+        condition.minimumWave = minimumWave;
+        condition.descriptionTerm = "TAVERN/condition_waves";
+        return condition;
     }
 
     public static LogoSceneBehaviour BuildLogoScene()
@@ -88,19 +130,31 @@ public static class Program
     {
         string[] words = line.Trim().Split(' ', 2);
         string argument = words.Length > 1 ? words[1] : "";
+        TavernController tavern = StationInjector.the.InjectInstance<TavernController>();
         switch (words[0])
         {
             case "wait": Wait(float.Parse(argument, CultureInfo.InvariantCulture)); break;
             case "warn": Debug.LogWarning(argument); break;
             case "error": Debug.LogError(argument); break;
+            case "progress": tavern.challengeSelected.AddProgress(int.Parse(argument)); break;
+            case "win":
+                tavern.hasWonDaily = 1;
+                tavern.challengesCompleted += 1;
+                LoadMainScene();
+                break;
             case "quit": return false;
-            default: Console.WriteLine("Commands: wait SECONDS, warn TEXT, error TEXT, quit"); break;
+            default: Console.WriteLine("Commands: wait SECONDS, progress N, win, warn TEXT, error TEXT, quit"); break;
         }
         return true;
     }
 
     public static string Status()
     {
-        return $"[scene {SceneManager.GetActiveScene().name}]";
+        TavernController tavern = StationInjector.the.InjectInstance<TavernController>();
+        return $"[scene {SceneManager.GetActiveScene().name}] gems {PlayerPrefsController.playerGems} | tavern open {tavern.CheckCondition()}, " +
+            $"challenge {tavern.currentChallenge} at {PlayerPrefs.GetInt(AbstractChallengeCondition.savedValueKey)}/{tavern.challengeSelected?.GetValueNeeded()}, " +
+            $"won {tavern.hasWonDaily}, claimed {tavern.hasClaimedReward}, new mission {tavern.hasNewMission}, dailies {tavern.dailiesCompleted}, " +
+            $"challenges {tavern.challengesCompleted}, weeklies {tavern.weekliesCompleted}, timer {tavern.tavernTimer.currentValue:0} s | " +
+            $"icon mark {UnityEngine.Object.FindObjectOfType<TavernUIIcon>().notificationMark.activeSelf}";
     }
 }

@@ -214,7 +214,7 @@ public class TavernController : MonoBehaviour
 	void Awake()
 	{
 		// The first instance registers itself and survives scene loads. Later copies destroy their
-		// GameObject, but the rest of Awake still runs on them this frame.
+		// GameObject and stop here.
 		if (!StationInjector.the.HasInstance<TavernController>())
 		{
 			DontDestroyOnLoad(this);
@@ -223,6 +223,7 @@ public class TavernController : MonoBehaviour
 		else
 		{
 			Destroy(gameObject);
+			return;
 		}
 
 		// On a first run that meets the unlock condition, the timer is zeroed so the first

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class StationTimerConfiguration : ScriptableObject
+{
+    /// <summary>Seconds.</summary>
+    public float time;
+}
