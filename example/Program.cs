@@ -3,6 +3,8 @@
 // input, one a line, each followed by a status line.
 using System;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,6 +13,8 @@ using UnityEngine.UI;
 public static class Program
 {
     public const float FrameTime = 1f / 30f;
+
+    static TavernUIController window;
 
     public static void Main()
     {
@@ -47,6 +51,12 @@ public static class Program
         engine.AddComponent<StationEngineShareConfiguration>();
         engine.AddComponent<StationTimeManager>();
         engine.AddComponent<StationEngineLocalNotifications>();
+        var sfx = engine.AddComponent<SfxUIController>();
+        sfx.audioSource = engine.AddComponent<AudioSource>();
+        sfx.clips = Enum.GetNames(typeof(SfxUI)).Select(name => new AudioClip { name = name }).ToArray();
+        var music = engine.AddComponent<MusicController>();
+        music.audioSource = engine.AddComponent<AudioSource>();
+        music.tracks = Enumerable.Range(0, 4).Select(track => new AudioClip { name = "Track" + track }).ToArray();
         return engine;
     }
 
@@ -78,12 +88,50 @@ public static class Program
         tavern.challenges = new[] { Condition(tavernObject, 3, 0), Condition(tavernObject, 5, 5), Condition(tavernObject, 8, 10) };
         tavernObject.SetActive(true);
 
-        var hud = new GameObject("HUD");
+        var ui = new GameObject("UI").AddComponent<UIController>();
+        ui.hud = new GameObject("HUD");
+        ui.gemsText = new GameObject("Gems").AddComponent<Text>();
         var icon = new GameObject("TavernIcon").AddComponent<TavernUIIcon>();
-        icon.transform.parent = hud.transform;
+        icon.transform.parent = ui.hud.transform;
         icon.notificationMark = new GameObject("NotificationMark");
+        ui.tavernIcon = icon.gameObject;
         StandInPlayer.Frame(FrameTime);
         return StationInjector.the.InjectInstance<TavernController>();
+    }
+
+    /// <summary>
+    /// The tavern icon's button: hides the HUD and opens a new window, each of its fields a blank
+    /// placeholder, with as many glows and slots as days in a week, and a chest, reward and gem label
+    /// for each day but the last.
+    /// </summary>
+    public static TavernUIController OpenWindow()
+    {
+        UnityEngine.Object.FindObjectOfType<UIController>().hud.SetActive(false);
+        window = new GameObject("TavernWindow").AddComponent<TavernUIController>();
+        foreach (FieldInfo field in typeof(TavernUIController).GetFields())
+        {
+            Type type = field.FieldType.GetElementType() ?? field.FieldType;
+            if (!typeof(UnityEngine.Object).IsAssignableFrom(type)) continue;
+            if (!field.FieldType.IsArray)
+            {
+                field.SetValue(window, Placeholder(type, field.Name));
+                continue;
+            }
+            int days = ConfigPrefsController.maxAmountOfDailies;
+            var array = (Array)field.GetValue(window) ?? Array.CreateInstance(type, field.Name.Contains("Glow") || field.Name.Contains("Slots") ? days : days - 1);
+            for (int i = 0; i < array.Length; i++) array.SetValue(Placeholder(type, field.Name + i), i);
+            field.SetValue(window, array);
+        }
+        window.Initialize();
+        return window;
+    }
+
+    static UnityEngine.Object Placeholder(Type type, string name)
+    {
+        if (type == typeof(Sprite)) return new Sprite { name = name };
+        var placeholder = new GameObject(name);
+        placeholder.transform.parent = window.transform;
+        return type == typeof(GameObject) ? placeholder : type == typeof(RectTransform) ? placeholder.transform : placeholder.AddComponent(type);
     }
 
     static AbstractChallengeCondition Condition(GameObject tavernObject, int waves, int minimumWave)
@@ -125,7 +173,7 @@ public static class Program
         }
     }
 
-    /// <summary>Carries out one command; false for quit.</summary>
+    /// <summary>Carries out one command in a frame; false for quit.</summary>
     public static bool Run(string line)
     {
         string[] words = line.Trim().Split(' ', 2);
@@ -142,19 +190,33 @@ public static class Program
                 tavern.challengesCompleted += 1;
                 LoadMainScene();
                 break;
+            case "open": OpenWindow(); break;
+            case "claim": if (window != null && window.claimButtonParentObject.activeSelf && window.claimRewardButton.interactable) window.ClaimRewardButton(); break;
+            case "play": if (window != null && window.playButton.activeSelf) window.PlayButton(); break;
+            case "tick": window?.TickNotification(); break;
+            case "close": window?.CloseButton(); break;
+            case "escape": StandInPlayer.Press(KeyCode.Escape); break;
             case "quit": return false;
-            default: Console.WriteLine("Commands: wait SECONDS, progress N, win, warn TEXT, error TEXT, quit"); break;
+            default: Console.WriteLine("Commands: wait SECONDS, open, claim, play, tick, close, escape, progress N, win, warn TEXT, error TEXT, quit"); break;
         }
+        StandInPlayer.Frame(FrameTime);
         return true;
     }
 
     public static string Status()
     {
         TavernController tavern = StationInjector.the.InjectInstance<TavernController>();
-        return $"[scene {SceneManager.GetActiveScene().name}] gems {PlayerPrefsController.playerGems} | tavern open {tavern.CheckCondition()}, " +
+        UIController ui = UnityEngine.Object.FindObjectOfType<UIController>();
+        TavernUIIcon icon = ui?.tavernIcon.GetComponent<TavernUIIcon>();
+        string windowStatus = window == null ? "no window" : $"window \"{window.descriptionText.text}\" \"{window.challengeText.text}\", play {window.playButton.activeSelf}, " +
+            $"claim {window.claimButtonParentObject.activeSelf && window.claimRewardButton.interactable}, tick {window.notificationTick.enabled}, " +
+            $"chests open {window.rewardChestsImage.Count(chest => chest.sprite == window.rewardChestsOpen)}, slots {window.challengeSlotsFill.Count(slot => slot.enabled)}, " +
+            $"gems {string.Join("/", window.gemRewardText.Select(text => text.text))}, hero {window.heroSilhoutteImage.sprite.name}, flag {window.factionFlagImage.sprite.name}";
+        return $"[scene {SceneManager.GetActiveScene().name}] gems {ui?.gemsText.text} (saved {PlayerPrefsController.playerGems}), HUD {ui?.hud.activeSelf} | tavern open {tavern.CheckCondition()}, " +
             $"challenge {tavern.currentChallenge} at {PlayerPrefs.GetInt(AbstractChallengeCondition.savedValueKey)}/{tavern.challengeSelected?.GetValueNeeded()}, " +
             $"won {tavern.hasWonDaily}, claimed {tavern.hasClaimedReward}, new mission {tavern.hasNewMission}, dailies {tavern.dailiesCompleted}, " +
             $"challenges {tavern.challengesCompleted}, weeklies {tavern.weekliesCompleted}, timer {tavern.tavernTimer.currentValue:0} s | " +
-            $"icon mark {UnityEngine.Object.FindObjectOfType<TavernUIIcon>().notificationMark.activeSelf}";
+            $"icon {ui?.tavernIcon.activeSelf}, mark {icon?.notificationMark.activeSelf} | {windowStatus}" +
+            $"{UnityEngine.Object.FindObjectOfType<UIUnlockCharacter>()?.GetComponent<Text>().text.Insert(0, " | unlocked ")}";
     }
 }

@@ -12,6 +12,12 @@ public class TavernControllerTests
 
     public TavernControllerTests()
     {
+        NewGame();
+    }
+
+    /// <summary>A new run with no save; the static pool of challenges is cleared too.</summary>
+    public static void NewGame()
+    {
         StandInPlayer.Reset();
         PlayerPrefs.DeleteAll();
         Pool.Clear();
@@ -144,8 +150,8 @@ public class TavernControllerTests
             tavern.weekliesCompleted = week;
             tavern.UnlockTavernHero();
             Assert.Equal(1, PlayerPrefs.GetInt("heroeLvl" + hero));
-            var window = Object.FindObjectOfType<UnityEngine.UI.Text>();
-            names.Add(window.text);
+            var window = Object.FindObjectOfType<UIUnlockCharacter>();
+            names.Add(window.GetComponent<UnityEngine.UI.Text>().text);
             Object.Destroy(window.gameObject);
         }
         Assert.Equal(new[] { "Ranger", "Sorceress", "Paladin" }, names);

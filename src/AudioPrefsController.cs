@@ -1,0 +1,4 @@
+public static class AudioPrefsController
+{
+    public static float volumeMusicChallenge = 0.6f;
+}

@@ -1,0 +1,7 @@
+public enum Faction
+{
+    Humans = 1,
+    Orcs,
+    Undead,
+    Elves
+}

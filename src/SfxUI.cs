@@ -1,0 +1,6 @@
+public enum SfxUI
+{
+    ClickClose,
+    ClickDefault,
+    ClickBuy
+}
