@@ -16,7 +16,7 @@ public class TavernControllerTests
     }
 
     /// <summary>A new run with no save; the static pool of challenges is cleared too.</summary>
-    public static void NewGame()
+    internal static void NewGame()
     {
         StandInPlayer.Reset();
         PlayerPrefs.DeleteAll();
