@@ -16,6 +16,12 @@ public abstract class AbstractChallengeCondition : MonoBehaviour
     public StationSignal onCompleted = new StationSignal();
     public bool running;
 
+    int savedValue
+    {
+        get { return PlayerPrefs.GetInt(savedValueKey, 0); }
+        set { PlayerPrefs.SetInt(savedValueKey, value); }
+    }
+
     public abstract bool CheckCanBeSet();
 
     /// <summary>A new challenge starts from 0. It runs while its goal is not reached.</summary>
@@ -23,7 +29,7 @@ public abstract class AbstractChallengeCondition : MonoBehaviour
     {
         if (isNew)
         {
-            PlayerPrefs.SetInt(savedValueKey, 0);
+            savedValue = 0;
         }
         running = !CheckCondition();
     }
@@ -35,12 +41,12 @@ public abstract class AbstractChallengeCondition : MonoBehaviour
 
     public bool CheckCondition()
     {
-        return PlayerPrefs.GetInt(savedValueKey, 0) >= GetValueNeeded();
+        return savedValue >= GetValueNeeded();
     }
 
     public float GetProgress()
     {
-        return System.Math.Min(1f, (float)PlayerPrefs.GetInt(savedValueKey, 0) / GetValueNeeded());
+        return System.Math.Min(1f, (float)savedValue / GetValueNeeded());
     }
 
     public string GetDescriptionText()
@@ -55,7 +61,7 @@ public abstract class AbstractChallengeCondition : MonoBehaviour
             return;
         }
 
-        PlayerPrefs.SetInt(savedValueKey, PlayerPrefs.GetInt(savedValueKey, 0) + amount);
+        savedValue += amount;
         if (CheckCondition())
         {
             running = false;
