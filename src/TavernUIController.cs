@@ -68,6 +68,7 @@ public class TavernUIController : MonoBehaviour
     TavernController tavernController;
 	UIController uIController;
 	SfxUIController sfxController;
+	bool rewardPending;
 
 	void Update()
     {
@@ -151,8 +152,6 @@ public class TavernUIController : MonoBehaviour
             SetFactionFlag();
             SetWindow();
 
-			// Separators are instantiated on every call and never removed, so each refresh adds
-			// more of them.
 			SetProgressBarSeparators(weeklyProgressBarFill.gameObject, ConfigPrefsController.maxAmountOfDailies);
 		}
 	}
@@ -186,6 +185,7 @@ public class TavernUIController : MonoBehaviour
 		tavernController.hasClaimedReward = 1;
 		tavernController.dailiesCompleted += 1;
 		tavernController.tavernTimer.Restart();
+		rewardPending = true;
 
         if(tavernController.dailiesCompleted < ConfigPrefsController.maxAmountOfDailies)
         {   
@@ -293,7 +293,7 @@ public class TavernUIController : MonoBehaviour
     {
             GameObject glow = rewardGlow[tavernController.challengesCompleted - 1];
             // RewardPlayer is chained to the end of the glow animation, so gems arrive only after
-            // the chest has animated.
+            // the chest has animated, or when the window closes sooner (OnDestroy).
             LeanTween.scale(glow, Vector3.zero, 0.15f).setOnComplete(() => LeanTween.scale(glow, Vector3.one, 0.15f).setOnComplete(RewardPlayer)).setIgnoreTimeScale(true);
     }
 
@@ -311,6 +311,7 @@ public class TavernUIController : MonoBehaviour
 	/// </summary>
 	void RewardPlayer()
     {
+		rewardPending = false;
 		LeanTween.delayedCall(0.1f, () =>
         {
 			int amount =  tavernController.GetGemReward();
@@ -324,9 +325,9 @@ public class TavernUIController : MonoBehaviour
 				tavernController.challengesCompleted = 0;
 			}
 
-			// After the final weekly the window closes. The rest of this callback still runs on
-			// the destroyed window in the same frame.
-			if (!tavernController.CheckCondition())
+			// After the final weekly the window closes, unless the player has closed it already. The
+			// rest of this callback still runs on the destroyed window in the same frame.
+			if (!tavernController.CheckCondition() && this != null)
 			{
 				CloseButton();
 			}
@@ -349,17 +350,20 @@ public class TavernUIController : MonoBehaviour
 			}
 
             // Animates the bar from the previous day to the current day. After a week rollover
-            // this runs from -1/max to 0.
-            float startValue = (float)(tavernController.dailiesCompleted - 1) / (float)ConfigPrefsController.maxAmountOfDailies;
-            float endValue = (float)(tavernController.dailiesCompleted) / (float)ConfigPrefsController.maxAmountOfDailies;
-
-            LeanTween.value(gameObject, startValue, endValue, 2.0f).setOnUpdate((float val) =>
+            // this runs from -1/max to 0. A window already closed has nothing left to show.
+            if (this != null)
             {
-                weeklyProgressBarFill.fillAmount = val;
-                UpdateDayMarker();
-            }).setEaseLinear().setIgnoreTimeScale(true);
-            
-            UpdateWindow();
+                float startValue = (float)(tavernController.dailiesCompleted - 1) / (float)ConfigPrefsController.maxAmountOfDailies;
+                float endValue = (float)(tavernController.dailiesCompleted) / (float)ConfigPrefsController.maxAmountOfDailies;
+
+                LeanTween.value(gameObject, startValue, endValue, 2.0f).setOnUpdate((float val) =>
+                {
+                    weeklyProgressBarFill.fillAmount = val;
+                    UpdateDayMarker();
+                }).setEaseLinear().setIgnoreTimeScale(true);
+
+                UpdateWindow();
+            }
 
 			StationInjector.the.InjectInstance<TavernUIIcon>().UpdateTavernIcon();
 			StationInjector.the.InjectInstance<UIController>().TrySetTavern();
@@ -373,6 +377,15 @@ public class TavernUIController : MonoBehaviour
 		var separatorSpace = progressBar.GetComponent<RectTransform>().rect.width / amountSeparators;
 
 		var progressBarHeight = progressBar.GetComponent<RectTransform>().rect.height;
+
+		// The separators of an earlier refresh are removed first, so they don't pile up on the bar.
+		foreach (Transform child in progressBar.transform)
+		{
+			if (child.name.StartsWith("ProgressBarSeparator"))
+			{
+				Destroy(child.gameObject);
+			}
+		}
 
 		// More than 10 sections would crowd the bar, so no separators are drawn past that.
 		if(amountSeparators <= 10)
@@ -417,5 +430,11 @@ public class TavernUIController : MonoBehaviour
         LeanTween.cancel(gameObject);
 		tavernController.tavernTimer.onFinish.RemoveCallback(OnFinish, false);
         Touch_Battle.IsWindowSmallOpen = false;
+
+		// A claim whose chest was still animating gets its reward all the same.
+		if (rewardPending)
+		{
+			RewardPlayer();
+		}
 	}
 }

@@ -113,7 +113,7 @@ namespace UnityEngine
 
     public class AudioClip : Object { }
 
-    public class Transform : Component
+    public class Transform : Component, System.Collections.IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
@@ -131,6 +131,9 @@ namespace UnityEngine
                 value?.children.Add(this);
             }
         }
+
+        /// <summary>The children that are not destroyed, as a foreach over a Transform gives them.</summary>
+        public System.Collections.IEnumerator GetEnumerator() => children.Where(child => child != null).ToList().GetEnumerator();
 
         public void SetAsFirstSibling()
         {

@@ -57,6 +57,15 @@ public class TavernUIControllerTests
         Assert.Same(window.rewardChestsOpen, window.rewardChestsImage[0].sprite);
         Assert.Equal("Next mission in", window.descriptionText.text);
         Assert.Matches("^00:00:5[0-9]$", window.challengeText.text);
+
+        window.CloseButton();
+        tavern.hasClaimedReward = 0;
+        tavern.challengesCompleted = 2;
+        window = Program.OpenWindow();
+        window.ClaimRewardButton();
+        window.CloseButton();
+        Program.Wait(1f);
+        Assert.Equal(tavern.CalculateGemReward(0) + tavern.CalculateGemReward(1), PlayerPrefsController.playerGems);
     }
 
     [Fact]
