@@ -132,8 +132,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The children that are not destroyed, as a foreach over a Transform gives them.</summary>
-        public System.Collections.IEnumerator GetEnumerator() => children.Where(child => child != null).ToList().GetEnumerator();
+        /// <summary>The children, as a foreach over a Transform gives them.</summary>
+        public System.Collections.IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void SetAsFirstSibling()
         {
@@ -326,7 +326,11 @@ namespace UnityEngine
                     go.components.Remove(c);
                 }
                 go.destroyed = go.dying;
-                if (go.dying) objects.Remove(go);
+                if (go.dying)
+                {
+                    objects.Remove(go);
+                    go.transform.parent = null;
+                }
             }
         }
 
