@@ -96,7 +96,7 @@ public class TavernUIController : MonoBehaviour
 		tavernController.moveToIcon = false;
 
 		Touch_Battle.IsWindowSmallOpen = true;
-        weeklyProgressBarFill.fillAmount = (float)tavernController.dailiesCompleted / (float)ConfigPrefsController.maxAmountOfDailies;
+        weeklyProgressBarFill.fillAmount = (float)tavernController.dailiesCompleted / ConfigPrefsController.maxAmountOfDailies;
         UpdateWindow();
 	}
 
@@ -226,7 +226,7 @@ public class TavernUIController : MonoBehaviour
             if(tavernController.CheckClaimedReward() && !tavernController.CheckTimerReady())
 			{
 				descriptionText.text = ScriptLocalization.Get("TAVERN/timer_pending");
-				challengeText.text = challengeText.text = StationTimeUtils.GetFormattedTimeAsClock(tavernController.tavernTimer.currentValue * 1000);
+				challengeText.text = StationTimeUtils.GetFormattedTimeAsClock(tavernController.tavernTimer.currentValue * 1000);
 				notificationObject.SetActive(true);
 				descriptionText.rectTransform.offsetMin = descriptionTextNotification;
             }
@@ -353,8 +353,8 @@ public class TavernUIController : MonoBehaviour
             // this runs from -1/max to 0. A window already closed has nothing left to show.
             if (this != null)
             {
-                float startValue = (float)(tavernController.dailiesCompleted - 1) / (float)ConfigPrefsController.maxAmountOfDailies;
-                float endValue = (float)(tavernController.dailiesCompleted) / (float)ConfigPrefsController.maxAmountOfDailies;
+                float startValue = (float)(tavernController.dailiesCompleted - 1) / ConfigPrefsController.maxAmountOfDailies;
+                float endValue = (float)tavernController.dailiesCompleted / ConfigPrefsController.maxAmountOfDailies;
 
                 LeanTween.value(gameObject, startValue, endValue, 2.0f).setOnUpdate((float val) =>
                 {
@@ -374,7 +374,7 @@ public class TavernUIController : MonoBehaviour
 	private void SetProgressBarSeparators(GameObject progressBar, int amountSeparators)
 	{
 		var progressBarWidth = progressBar.GetComponent<RectTransform>().rect.width;
-		var separatorSpace = progressBar.GetComponent<RectTransform>().rect.width / amountSeparators;
+		var separatorSpace = progressBarWidth / amountSeparators;
 
 		var progressBarHeight = progressBar.GetComponent<RectTransform>().rect.height;
 
