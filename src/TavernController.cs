@@ -372,12 +372,12 @@ public class TavernController : MonoBehaviour
             if (CheckTimerReady())
             {
                 PlayerPrefs.SetFloat("ChallengeConditionSavedValue", challengeSelected.GetValueNeeded() + 1);
-                PlayerPrefs.SetInt("ChallengeConditionSavedValueInt", challengeSelected.GetValueNeeded() + 1);
+                PlayerPrefs.SetInt(AbstractChallengeCondition.savedValueKey, challengeSelected.GetValueNeeded() + 1);
             }
             else
             {
                 PlayerPrefs.SetFloat("ChallengeConditionSavedValue", 0);
-                PlayerPrefs.SetInt("ChallengeConditionSavedValueInt", 0);
+                PlayerPrefs.SetInt(AbstractChallengeCondition.savedValueKey, 0);
             }
         }
         else
@@ -503,15 +503,15 @@ public class TavernController : MonoBehaviour
 		{
             case 1:
 				heroIndex = 5;
-                PlayerPrefsController.heroeLvl[5] = 1;
+                PlayerPrefsController.heroeLvl[heroIndex] = 1;
 				break;
             case 2:
 				heroIndex = 6;
-                PlayerPrefsController.heroeLvl[6] = 1;
+                PlayerPrefsController.heroeLvl[heroIndex] = 1;
 				break;
 			case 3:
 				heroIndex = 4;
-				PlayerPrefsController.heroeLvl[4] = 1;
+				PlayerPrefsController.heroeLvl[heroIndex] = 1;
 				break;
 		}
 
