@@ -11,15 +11,11 @@ public class StationEngineCrashlytics : AbstractStationEngineComponent {
 
 	string userID;
 
-	public StationEngineCrashlytics() {
-
-	}
-
 	void Awake() {
 		logErrorCounter = 0;
 		sendedStackTraces = new List<string>();
 
-		userID = SystemInfo.deviceUniqueIdentifier.ToString();
+		userID = SystemInfo.deviceUniqueIdentifier;
 		client = new RaygunClient("YOUR_RAYGUN_API_KEY");
 		client.ApplicationVersion = Application.version;
 		client.UserInfo = new Mindscape.Raygun4Unity.Messages.RaygunIdentifierMessage(userID) {

@@ -48,7 +48,7 @@ public class StationEngineRemoteConfigRetriever : AbstractStationEngineComponent
 
         // Developer mode passes a zero cache span so every launch fetches. Otherwise a fetch
         // within six hours reuses the cache.
-        FirebaseRemoteConfig.FetchAsync(settings.IsDeveloperMode ? new TimeSpan(0) : cacheSpan)
+        FirebaseRemoteConfig.FetchAsync(settings.IsDeveloperMode ? TimeSpan.Zero : cacheSpan)
           .ContinueWith(ContinueFirebaseRemote);
     }
 
